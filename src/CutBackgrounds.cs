@@ -31,7 +31,7 @@ public class CutBackgrounds : MonoBehaviour
 	{
 		yield return LerpUtil.Lerp(1.25f, (t) =>
 		{
-			var per = 1 - (t / 1.25f);
+			var per = 1 - t;
 			b1.fillAmount = per;
 			b2.fillAmount = per;
 		});
