@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using HyperCasual.Vibration;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
