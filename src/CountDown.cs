@@ -21,13 +21,13 @@ public class CountDown : MonoBehaviour
 		{
 			return;
 		}
-		// Clear stops counting, but the second check below still runs in this same frame.
+		// Clear stops counting, so no second is reported in the frame that times out.
 		if (Time.time > timeLimit)
 		{
 			Clear();
 			onTimeOut();
 		}
-		if (Time.time > nextCountDownTime)
+		else if (Time.time > nextCountDownTime)
 		{
 			nextCountDownTime = Time.time + 1;
 			// The value is truncated, so 2.7 s left is reported as 2.

@@ -145,7 +145,9 @@ public class GameTests
 		Count(2.5f);
 		countDown.DoCancel();
 		Host.Do("wait 4");
-		Assert.Equal(new[] { "2", "1", "0", "time-out", "continue", "cancel" }, calls);
+		Count(0);
+		Host.Do("wait 1");
+		Assert.Equal(new[] { "2", "1", "0", "time-out", "continue", "cancel", "time-out" }, calls);
 	}
 
 	[Fact]
