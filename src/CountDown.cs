@@ -21,7 +21,7 @@ public class CountDown : MonoBehaviour
 		{
 			return;
 		}
-		// Clear stops counting, so no second is reported in the frame that times out.
+		// No second is reported in the frame that times out, and Clear stops the later ones.
 		if (Time.time > timeLimit)
 		{
 			Clear();
