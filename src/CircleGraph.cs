@@ -43,10 +43,8 @@ public class CircleGraph : MonoBehaviour
 		canvasGroup.alpha = 1;
 		ShowEvaluation(p);
 
-        var leftString = string.Format("{0:0}%", 100.0f - percentage);
-        var rightString = string.Format("{0:0}%", percentage);
-        leftText.text = leftString;
-		rightText.text = rightString;
+        leftText.text = string.Format("{0:0}%", 100.0f - percentage);
+		rightText.text = string.Format("{0:0}%", percentage);
         scoreLabel.text = "Score";
         foreach (var outline in outlines)
         {
